@@ -1,0 +1,14 @@
+using FyberPlugin;
+
+namespace FyberPlugin
+{
+	/// <summary>
+	/// Connection types. ToString gives these lowercase names exactly.
+	/// </summary>
+	public enum UserConnection
+	{
+		wifi,
+		three_g
+	}
+
+}

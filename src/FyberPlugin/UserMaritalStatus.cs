@@ -1,0 +1,16 @@
+using FyberPlugin;
+
+namespace FyberPlugin
+{
+	/// <summary>
+	/// Marital statuses. ToString gives these lowercase names exactly.
+	/// </summary>
+	public enum UserMaritalStatus
+	{
+		single,
+		relationship,
+		married,
+		divorced,
+		engaged
+	}
+}

@@ -1,0 +1,15 @@
+using FyberPlugin;
+
+namespace FyberPlugin
+{
+	/// <summary>
+	/// Orientation values. ToString gives these lowercase names exactly.
+	/// </summary>
+	public enum UserSexualOrientation
+	{
+		straight,
+		bisexual,
+		gay,
+		unknown
+	}
+}

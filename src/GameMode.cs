@@ -1,0 +1,4 @@
+/// <summary>
+/// Play modes offered by the game.
+/// </summary>
+public enum GameMode {TIME, TRAFFIC, ENDLESS}

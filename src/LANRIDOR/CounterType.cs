@@ -1,0 +1,12 @@
+namespace LANRIDOR
+{
+    /// <summary>
+    /// Kinds of player counters.
+    /// </summary>
+    public enum CounterType
+    {
+        Scores,
+        Crystals,
+        Xp
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class OneAudienceStart : MonoBehaviour
+{
+	public string appKey = "YOUR_ONEAUDIENCE_APP_KEY";
+	
+	void Start ()
+	{
+		// Requires a scene object named "OneAudience" with a OneAudienceUnity component.
+		OneAudienceUnity myScript = GameObject.Find("OneAudience").GetComponent<OneAudienceUnity>();
+        myScript.init(appKey);
+	}
+}
