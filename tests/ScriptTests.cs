@@ -31,7 +31,7 @@ public class ScriptTests
         return component;
     }
 
-    static void Play(float seconds)
+    internal static void Play(float seconds)
     {
         for (int i = 0; i < Math.Round(seconds * 50); i++)
         {
