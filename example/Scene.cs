@@ -55,7 +55,7 @@ public class Scene
         cars.trucks.Add(Vehicle("Truck", 0.06f, "Car"));
         cars.trailerHeads.Add(Vehicle("TrailerHead", 0.04f, "Car"));
         // A tail holds no Car, and Car reads one from every collider tagged "Car".
-        cars.trailerTails.Add(Vehicle("TrailerTail", 0.06f, "Untagged"));
+        cars.trailerTails.Add(Vehicle("TrailerTail", 0.03f, "Untagged"));
         cars.trams.Add(Vehicle("Tram", 0.06f, "Tram"));
         cars.accidentIcon = Make("AccidentIcon", prefabs, new Vector3());
         cars.accidentIcon.AddComponent<SpriteRenderer>();

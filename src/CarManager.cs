@@ -57,6 +57,12 @@ public class CarManager : MonoBehaviour {
             wagon2.transform.parent = instance.transform;
             car.SetWagons(wagon1, wagon2);
         }
+        if (carType == CarType.TRAILER) {
+            // The tail follows its head as the tram's wagons do.
+            GameObject tail = GameObject.Instantiate(prefab2) as GameObject;
+            tail.transform.parent = instance.transform;
+            car.SetWagons(tail, null);
+        }
         return car;
     }
 

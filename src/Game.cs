@@ -103,6 +103,7 @@ public class Game : MonoBehaviour {
     }
 
     private void InitLevel() {
+        RemoveLevel();
         cars = new List<Car>();
         GameManager.Instance.AccidentsBar.gameObject.SetActive(mode != GameMode.ENDLESS);
         // The stored level is 1-based. A missing key reads as 0, which gives -1 and is clamped to

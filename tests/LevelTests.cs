@@ -205,4 +205,36 @@ public class LevelTests
         scene.manager.Win(1);
         Assert.Equal(2, PlayerPrefs.GetInt("levelCurrent"));
     }
+
+    [Fact]
+    public void ARestartRemovesTheLastRoundsVehicles()
+    {
+        Start(GameMode.ENDLESS, 1, 1);
+        ScriptTests.Play(20f);
+        List<Car> last = Cars.ToList();
+        Assert.NotEmpty(last);
+        Start(GameMode.ENDLESS, 1, 0, 1);
+        ScriptTests.Play(5f);
+        Assert.All(last, car => Assert.True(car == null));
+        Assert.Empty(Cars.Intersect(last));
+        Assert.Equal(0, scene.game.trafficCount);
+    }
+
+    [Fact]
+    public void ATrailerDrivesWithItsTailAndCrashesWithIt()
+    {
+        Start(GameMode.TIME, 2, 1);
+        Assert.True(PlayUntil(() => Cars.Any(c => c.name == "TrailerHead(Clone)"), 30));
+        Car head = Cars.First(c => c.name == "TrailerHead(Clone)");
+        Transform tail = head.transform.GetChild(0);
+        Assert.Equal("TrailerTail(Clone)", tail.name);
+        ScriptTests.Play(2f);
+        Vector3 behind = head.transform.position - tail.position;
+        Assert.Equal((0f, 6f), ((float)Math.Round(behind.x, 3), (float)Math.Round(behind.z, 3)));
+        // Held at the red light, the trailer runs into the tram ahead of it.
+        Assert.True(PlayUntil(() => head.isAccident, 30));
+        Assert.False(tail.GetComponent<BoxCollider>().isTrigger || tail.GetComponent<Rigidbody>().isKinematic);
+        ScriptTests.Play(4.1f);
+        Assert.True(tail == null);
+    }
 }
