@@ -93,6 +93,7 @@ public class GBNHZshowReward : MonoBehaviour
 			{
 				btn.GetComponent<GBNHZbtnReward>().EndLoading();
 				Destroy(this.gameObject);
+				return;
 			}
 			if(Heyzap.HZIncentivizedAd.IsAvailable())
 			{

@@ -96,6 +96,7 @@ public class UIController : MonoBehaviour
         {
             targetValue = 1f;
         }
+        progressBarIcon.sprite = sprite;
         progressBarCoroutine = StartCoroutine(ProgressCoroutine(targetValue, duration, ignoreTimeScale));
     }
 

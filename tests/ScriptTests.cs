@@ -123,6 +123,10 @@ public class ScriptTests
         ui.FadeTo(Color.red, 0.5f);
         Play(0.6f);
         Assert.Equal(Color.red, ui.fadeScreen.color);
+
+        Sprite other = new Sprite();
+        ui.ShowProgress(other, 0.5f, 1f, false);
+        Assert.Same(other, ui.progressBarIcon.sprite);
     }
 
     [Theory]
