@@ -19,7 +19,7 @@ public class AdsControl : MonoBehaviour
 
                 if( _instance == null )
                 {
-                    _instance = (new GameObject("AdsControl", typeof(AdsControl)) as GameObject).GetComponent<AdsControl>();
+                    _instance = new GameObject("AdsControl", typeof(AdsControl)).GetComponent<AdsControl>();
                 }
             }
             return _instance;

@@ -190,7 +190,7 @@ public class Car : MonoBehaviour {
     /// momentum along the current segment and is removed after 4 s.
     /// </summary>
     private void SetAccident() {
-        GameObject instance = Instantiate(accidentIcon) as GameObject;
+        GameObject instance = Instantiate(accidentIcon);
         instance.transform.parent = gameObject.transform;
         instance.transform.localPosition = new Vector3(0,0,0.1f);
         _rigidbody.isKinematic = false;
@@ -222,10 +222,10 @@ public class Car : MonoBehaviour {
         OnCarAccident = onCarAccident;
         OnCarGoal = onCarGoal;
         OnCarRemove = onCarRemove;
-        _collider = gameObject.GetComponent<BoxCollider>() as BoxCollider;
+        _collider = gameObject.GetComponent<BoxCollider>();
         _collider.size = new Vector3(_collider.size.x, _collider.size.y + 0.02f, _collider.size.z);
         _collider.isTrigger = true;
-        _rigidbody = gameObject.GetComponent<Rigidbody>() as Rigidbody;
+        _rigidbody = gameObject.GetComponent<Rigidbody>();
         _rigidbody.isKinematic = true;
 
         InitWagons();

@@ -42,7 +42,7 @@ public class CarManager : MonoBehaviour {
                 speed = UnityEngine.Random.Range(levelSettings.truckSpeed.x, levelSettings.truckSpeed.y);
                 break;
         }
-        GameObject instance = GameObject.Instantiate(prefab) as GameObject;
+        GameObject instance = GameObject.Instantiate(prefab);
         // Car is added at runtime, so every prefab needs the BoxCollider and Rigidbody that
         // StartMove fetches.
         Car car = instance.AddComponent(typeof(Car)) as Car;
@@ -51,15 +51,15 @@ public class CarManager : MonoBehaviour {
         car.accidentIcon = accidentIcon;
         if (carType == CarType.TRAM) {
             // Two more copies of the tram become its wagons, parented to the head.
-            GameObject wagon1 = GameObject.Instantiate(trams[0]) as GameObject;
+            GameObject wagon1 = GameObject.Instantiate(trams[0]);
             wagon1.transform.parent = instance.transform;
-            GameObject wagon2 = GameObject.Instantiate(trams[0]) as GameObject;
+            GameObject wagon2 = GameObject.Instantiate(trams[0]);
             wagon2.transform.parent = instance.transform;
             car.SetWagons(wagon1, wagon2);
         }
         if (carType == CarType.TRAILER) {
             // The tail follows its head as the tram's wagons do.
-            GameObject tail = GameObject.Instantiate(prefab2) as GameObject;
+            GameObject tail = GameObject.Instantiate(prefab2);
             tail.transform.parent = instance.transform;
             car.SetWagons(tail, null);
         }

@@ -84,7 +84,7 @@ public class Game : MonoBehaviour {
             _accidentsCount = value;
             if (levelSettings != null) {
                 // The fill shows accidents left: with a maximum of 5 and 2 crashes, it is 0.6.
-                GameManager.Instance.AccidentsBar.FillAmount = (float)(levelSettings.maxAccidents - _accidentsCount) / (float)levelSettings.maxAccidents;
+                GameManager.Instance.AccidentsBar.FillAmount = (float)(levelSettings.maxAccidents - _accidentsCount) / levelSettings.maxAccidents;
                 GameManager.Instance.AccidentInfo.text.text = string.Format("{0} / {1}",  _accidentsCount, levelSettings.maxAccidents);
             } else {
                 GameManager.Instance.AccidentsBar.FillAmount = 1f;
@@ -235,7 +235,7 @@ public class Game : MonoBehaviour {
     }
 
     private int GetStars(float value, float goalValue) {
-        var star = (float)value / goalValue;
+        var star = value / goalValue;
         if (star >= 0.9f) return 3;
         if (star >= 0.7f) return 2;
         if (star >= 0.5f) return 1;
