@@ -335,8 +335,7 @@ public class Car : MonoBehaviour {
         if (way.waypoints[curWaypoint].type == WayPointType.FINAL) {
             Remove();
         }
-        int nextDT = GetNextDirectionOrTurn();
-        switch (nextDT) {
+        switch (GetNextDirectionOrTurn()) {
             case 0:
                 // On the last waypoint with no turn, the next waypoint stays on itself.
                 if ((index + 1) < way.waypoints.Count) {

@@ -226,10 +226,9 @@ public class Game : MonoBehaviour {
 
     private void WinLevel() {
         StopGame();
-        int stars = 0;
         // Stars come from time left as a fraction of half of timeGoal. With timeGoal 100, a win at
         // 60 s gives 40/50 = 0.8, which is 2 stars.
-        stars = GetStars(levelSettings.timeGoal - levelTime, levelSettings.timeGoal * 0.5f);
+        int stars = GetStars(levelSettings.timeGoal - levelTime, levelSettings.timeGoal * 0.5f);
         GameManager.Instance.Win(stars);
 
     }

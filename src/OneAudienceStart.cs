@@ -7,7 +7,6 @@ public class OneAudienceStart : MonoBehaviour
 	void Start ()
 	{
 		// Requires a scene object named "OneAudience" with a OneAudienceUnity component.
-		OneAudienceUnity myScript = GameObject.Find("OneAudience").GetComponent<OneAudienceUnity>();
-        myScript.init(appKey);
+		GameObject.Find("OneAudience").GetComponent<OneAudienceUnity>().init(appKey);
 	}
 }
