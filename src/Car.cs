@@ -83,10 +83,10 @@ public class Car : MonoBehaviour {
     private void CheckStopLine(Collider other) {
         if (!isAccident) {
             Waypoint nextWaypoint = GetNextWaypoint();
-            Waypoint curWaypoint = other.gameObject.GetComponent<Waypoint>();
+            Waypoint touchedWaypoint = other.gameObject.GetComponent<Waypoint>();
             // Only a stop line that is this car's very next waypoint and whose light disallows
             // passing holds the car. A line the car is already leaving does not.
-            if (curWaypoint != null && curWaypoint.type == WayPointType.STOP_LINE && !curWaypoint.trafficLight.allowed && curWaypoint == nextWaypoint) {
+            if (touchedWaypoint != null && touchedWaypoint.type == WayPointType.STOP_LINE && !touchedWaypoint.trafficLight.allowed && touchedWaypoint == nextWaypoint) {
                 isObstacle = true;
                 obstacleSpeed = 0;
             }

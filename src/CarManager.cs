@@ -16,7 +16,7 @@ public class CarManager : MonoBehaviour {
     /// </summary>
     public Car GetCar(CarType carType, Way way, LevelSettings levelSettings) {
         GameObject prefab = null;
-        GameObject prefab2 = null;
+        GameObject tailPrefab = null;
         float speed = 1f;
         switch (carType) {
             case CarType.CAR:
@@ -30,7 +30,7 @@ public class CarManager : MonoBehaviour {
             case CarType.TRAILER:
                 int index = UnityEngine.Random.Range(0, trailerHeads.Count);
                 prefab = trailerHeads[index];
-                prefab2 = trailerTails[index];
+                tailPrefab = trailerTails[index];
                 speed = UnityEngine.Random.Range(levelSettings.trailerSpeed.x, levelSettings.trailerSpeed.y);
                 break;
             case CarType.TRAM:
@@ -59,7 +59,7 @@ public class CarManager : MonoBehaviour {
         }
         if (carType == CarType.TRAILER) {
             // The tail follows its head as the tram's wagons do.
-            GameObject tail = GameObject.Instantiate(prefab2);
+            GameObject tail = GameObject.Instantiate(tailPrefab);
             tail.transform.parent = instance.transform;
             car.SetWagons(tail, null);
         }

@@ -36,13 +36,13 @@ public class Game : MonoBehaviour {
             if (levelSettings != null) {
                 // TIME mode shows time left (timeGoal - elapsed); the other modes show elapsed
                 // time. At 125 s this reads "2:05".
-                int time = (int)(levelSettings.timeGoal - _levelTime) / 60;
+                int min = (int)(levelSettings.timeGoal - _levelTime) / 60;
                 int sec = (int)(levelSettings.timeGoal - _levelTime) % 60;
                 if (mode != GameMode.TIME) {
-                    time = (int)(_levelTime) / 60;
+                    min = (int)(_levelTime) / 60;
                     sec = (int)(_levelTime) % 60;
                 }
-                GameManager.Instance.TimeInfo.text.text = string.Format("{0:0}:{1:00}", time, sec);
+                GameManager.Instance.TimeInfo.text.text = string.Format("{0:0}:{1:00}", min, sec);
             }else GameManager.Instance.TimeInfo.text.text =  "0:00";
             UIController.Instance.SetTime(GameManager.Instance.TimeInfo.text.text);
         }
