@@ -1,5 +1,3 @@
-using FyberPlugin;
-
 namespace FyberPlugin
 {
 	/// <summary>
